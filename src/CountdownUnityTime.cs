@@ -12,6 +12,7 @@ internal class CountdownUnityTime {
     private          bool     _paused   = false;
     private          bool     _finished = false;
     private          float    _start;
+    private          float    _pausedAt;
     private          TimeSpan _timeRemaining;
 
     internal CountdownUnityTime(double seconds)
@@ -55,7 +56,6 @@ internal class CountdownUnityTime {
         if (_paused || (_finished && !_continueAfterReachingZero)) {
             return;
         }
-        // Pausing does not shift _start, so time spent paused is still counted once unpaused.
         _timeRemaining = TimeSpan.FromSeconds(_duration.TotalSeconds - (Time.time - _start));
         if (!_continueAfterReachingZero) {
             // Clamped at zero unless running past zero is allowed, in which case it goes negative.
@@ -73,7 +73,8 @@ internal class CountdownUnityTime {
 
     internal void Pause()
     {
-        _paused = true;
+        _paused   = true;
+        _pausedAt = Time.time;
         if (OnPaused != null) {
             OnPaused(this, null);
         }
@@ -81,6 +82,10 @@ internal class CountdownUnityTime {
 
     internal void UnPause()
     {
+        // The start moves by the time spent paused, so the countdown goes on from where it paused.
+        if (_paused) {
+            _start += Time.time - _pausedAt;
+        }
         _paused = false;
         if (OnUnpaused != null) {
             OnUnpaused(this, null);

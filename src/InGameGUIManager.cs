@@ -69,6 +69,13 @@ public class InGameGUIManager : MonoBehaviour {
             enemyStatus.OnKilled += HandleOnEnemyKilled;
         }
 
+        foreach (GameObject ally in GameObject.FindGameObjectsWithTag("Ally")) {
+            var allyStatus = ally.GetComponent<Status>();
+            if (allyStatus != null) {
+                allyStatus.OnKilled += HandleOnAllyKilled;
+            }
+        }
+
         var success = FindObjectsOfType<MissionSuccessCondition>();
         foreach (var succ in success)
         {
@@ -114,6 +121,8 @@ public class InGameGUIManager : MonoBehaviour {
 
             _levelData.CompleteLevel();
             _onMissionCompleted.Invoke();
+            if (_gameManager.IsLastLevel)
+                _onGameCompleted.Invoke();
         }
         else
         {

@@ -92,7 +92,7 @@ public class MyTypingEffect : MonoBehaviour {
 	{
 		// If mode is letter return the string in an array
 		return _effectMode == Effect.Letter ? new[] { ConvertToUpperCase(_text) }
-				: ConvertToUpperCase(_text).Split(new[] { ' ' });
+				: ConvertToUpperCase(_text).Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
 	}
 
 	/// <summary>
@@ -128,7 +128,6 @@ public class MyTypingEffect : MonoBehaviour {
 		{
 			while (_wordIndex < text.Length)
 			{
-			    // An empty word from two spaces in a row would make Substring throw here.
 			    var characterToAdd = text[_wordIndex].Substring(_letterIndex, 1);
                 _textBox.text += characterToAdd;
                 _letterIndex++;

@@ -81,7 +81,7 @@ public class SequentialTarget : MonoBehaviour
 
     private void Kill()
     {
-        // 100 is passed as damage so the final hit is meant to finish the target.
-        _status.ApplyDamage(100, false);
+        // The remaining hp is passed as damage so the final hit finishes the target.
+        _status.ApplyDamage(_status.hp, false);
     }
 }

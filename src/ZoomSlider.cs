@@ -39,7 +39,7 @@ public class ZoomSlider : MonoBehaviour
 
     private void HandleOnValueChanged(float value)
     {
-        float difference = value - _previousValue;
+        int difference = (int)value - (int)_previousValue;
         // Zoom toggles when the slider leaves zero upward, or returns to about zero while the gun
         // is zooming.
         if ((System.Math.Abs(_previousValue) < 0.01f && value > 0) || (System.Math.Abs(value) < 0.01f && _gunHanddle.CurrentGun.Zooming))
@@ -47,8 +47,8 @@ public class ZoomSlider : MonoBehaviour
             _gunHanddle.Zoom();
         }
         _previousValue = value;
-        // The difference is truncated toward zero, so a move from 1.4 to 2.3 adjusts by 0, not 1.
-        _gunHanddle.ZoomAdjust((int)difference);
+        // Adjusts by the whole steps crossed, so a move from 1.4 to 2.3 adjusts by 1.
+        _gunHanddle.ZoomAdjust(difference);
     }
 
     private void HandleOnGunReloaded(int numberOfBullets)

@@ -1,0 +1,8 @@
+namespace CustomEnum {
+    public enum MissionState {
+        Paused,
+        Running,
+        Completed,
+        Failed
+    }
+}
