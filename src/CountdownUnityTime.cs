@@ -73,7 +73,7 @@ internal class CountdownUnityTime {
 
     internal void Pause()
     {
-        _paused   = true;
+        _paused = true;
         _pausedAt = Time.time;
         if (OnPaused != null) {
             OnPaused(this, null);

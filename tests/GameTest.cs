@@ -100,7 +100,7 @@ public abstract class GameTest {
         Manager.LoadLevel(0);
     }
 
-    private void BuildMission(Action extra)
+    protected void BuildMission(Action extra)
     {
         Player = new GameObject("Player");
         Player.SetActive(false);

@@ -26,6 +26,16 @@ public class MissionTests : GameTest {
     }
 
     [Fact]
+    public void AMissionSceneRunOnItsOwnTakesTheTestSpecification()
+    {
+        Load(() => BuildMission(null));
+        Gui.StartMission();
+        Engine.Run(0.5f);
+        Assert.Equal(new[] { 5, 5 }, new[] { Gun.Clip, Gun.AmmoPack });
+        Assert.Equal("01:29", Countdown.text);
+    }
+
+    [Fact]
     public void KillingEveryEnemyCompletesTheMissionAfterTheDelayAndTheGameOnTheLastLevel()
     {
         Build(levels: 2);

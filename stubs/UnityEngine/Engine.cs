@@ -141,6 +141,7 @@ namespace UnityEngine {
             } finally {
                 Building = false;
             }
+            // Awake and OnEnable, held back while building, in creation order.
             foreach (GameObject gameObject in _built.ToArray()) {
                 gameObject.SetActive(gameObject.activeSelf);
             }
