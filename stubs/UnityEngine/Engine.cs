@@ -166,21 +166,13 @@ namespace UnityEngine {
                     Call(behaviour, "Start");
                 }
             }
-            foreach (MonoBehaviour behaviour in Live()) {
-                if (behaviour._live && behaviour._started) {
-                    Call(behaviour, "Update");
-                }
-            }
+            CallStarted("Update");
             foreach (Routine routine in _routines.ToArray()) {
                 if (_routines.Contains(routine) && _frame >= routine.NotBeforeFrame && _time >= routine.ResumeAt - 1e-6) {
                     Step(routine);
                 }
             }
-            foreach (MonoBehaviour behaviour in Live()) {
-                if (behaviour._live && behaviour._started) {
-                    Call(behaviour, "LateUpdate");
-                }
-            }
+            CallStarted("LateUpdate");
         }
 
         /// <summary>
@@ -191,6 +183,15 @@ namespace UnityEngine {
             double end = _time + seconds - 1e-6;
             while (_time < end) {
                 Frame(deltaTime);
+            }
+        }
+
+        private static void CallStarted(string name)
+        {
+            foreach (MonoBehaviour behaviour in Live()) {
+                if (behaviour._live && behaviour._started) {
+                    Call(behaviour, name);
+                }
             }
         }
 
