@@ -73,7 +73,7 @@ public class DinoController : MonoBehaviour {
 	/// </summary>
 	IEnumerator Resume(float seconds) {
 		yield return new WaitForSeconds(seconds);
-		if (_status.hp > 0)
+		if (_status == null || _status.hp > 0)
 			_splineMove.Resume();
 	}
 }

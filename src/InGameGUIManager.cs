@@ -186,13 +186,13 @@ public class InGameGUIManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Running out of bullets with enemies left is a loss; the count must not already be zero,
-    /// since uint underflows.
+    /// Running out of bullets with enemies left is a loss while running; the count must not already
+    /// be zero, since uint underflows.
     /// </summary>
     private void HandleOnShotFired()
     {
         _numberOfBulletsLeft--;
-        if (_numberOfBulletsLeft != 0 || _numberOfEnemiesLeft <= 0) {
+        if (_numberOfBulletsLeft != 0 || _numberOfEnemiesLeft <= 0 || _missionState != CustomEnum.MissionState.Running) {
             return;
         }
         _missionState = CustomEnum.MissionState.Failed;

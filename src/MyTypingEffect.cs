@@ -39,7 +39,8 @@ public class MyTypingEffect : MonoBehaviour {
 	void Awake()
 	{
         // Adds an AudioSource only when none is found.
-        _audioPlayer = GetComponent<AudioSource>() ?? gameObject.AddComponent<AudioSource>();
+        _audioPlayer = GetComponent<AudioSource>();
+        if (_audioPlayer == null) _audioPlayer = gameObject.AddComponent<AudioSource>();
 		_textBox = GetComponent<Text>();
 		var gameManager = Singleton<GameManager>.Instance;
 		// The level brief replaces the inspector text once the game manager is set up.

@@ -96,6 +96,7 @@ public class MissionTests : GameTest {
     [InlineData("kill after failure", "failed")]
     [InlineData("success after failure", "completed")]
     [InlineData("time up after last kill", "completed")]
+    [InlineData("last bullet after success", "completed")]
     public void AResultStandsUnlessSuccessFollowsAFailure(string order, string result)
     {
         MissionSuccessCondition condition = null;
@@ -107,6 +108,9 @@ public class MissionTests : GameTest {
         } else if (order == "success after failure") {
             condition.OnConditionFailed.Invoke();
             condition.OnConditionSucceded.Invoke();
+        } else if (order == "last bullet after success") {
+            condition.OnConditionSucceded.Invoke();
+            Gui.ShootButtonPressed();
         } else {
             KillAll();
         }
