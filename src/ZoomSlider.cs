@@ -48,7 +48,7 @@ public class ZoomSlider : MonoBehaviour
         }
         _previousValue = value;
         // Adjusts by the whole steps crossed, so a move from 1.4 to 2.3 adjusts by 1.
-        _gunHanddle.ZoomAdjust((int)difference);
+        _gunHanddle.ZoomAdjust(difference);
     }
 
     private void HandleOnGunReloaded(int numberOfBullets)
