@@ -76,12 +76,11 @@ public class InGameGUIManager : MonoBehaviour {
             }
         }
 
-        var success = FindObjectsOfType<MissionSuccessCondition>();
-        foreach (var succ in success)
+        foreach (var condition in FindObjectsOfType<MissionSuccessCondition>())
         {
             // Every MissionSuccessCondition in the scene at Awake can end the mission.
-            succ.OnConditionFailed.AddListener(() => HandleOnConditionFailed());
-            succ.OnConditionSucceded.AddListener(() => HandleOnConditionSucceded());
+            condition.OnConditionFailed.AddListener(() => HandleOnConditionFailed());
+            condition.OnConditionSucceded.AddListener(() => HandleOnConditionSucceded());
         }
     }
 
