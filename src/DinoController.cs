@@ -45,20 +45,18 @@ public class DinoController : MonoBehaviour {
 	public void Attack() {
 		_dinoAnimator.Play(_attackAnimations[Random.Range(0, _attackAnimations.Length)]);
 
-		float seconds = 2f;
 		if (_splineMove != null) {
 			_splineMove.Pause(0f);
-			StartCoroutine(Resume(seconds));
+			StartCoroutine(Resume(2f));
 		}
 	}
 
 	public void Surprised() {
 		_dinoAnimator.Play("Surprised");
 
-		float seconds = 2.5f;
 		if (_splineMove != null) {
 			_splineMove.Pause(0f);
-			StartCoroutine(Resume(seconds));
+			StartCoroutine(Resume(2.5f));
 		}
 	}
 
