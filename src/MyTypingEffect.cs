@@ -58,11 +58,11 @@ public class MyTypingEffect : MonoBehaviour {
 		StartTween();
 	}
 
-	string ConvertToUpperCase(string rText) {
+	string ConvertToUpperCase(string text) {
 		if (_forceUppercase)
-			rText = rText.ToUpper();
+			text = text.ToUpper();
 
-		return rText;
+		return text;
 	}
 
 	void PlaySound()
